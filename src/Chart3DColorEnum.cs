@@ -1,0 +1,24 @@
+using System.Reflection;
+using System.Drawing;
+using Torrimex.Navsuite.SettingsManager;
+using Graphics = Torrimex.Toolkit.Geo2D.Graphics;
+
+namespace Torrimex.Navsuite.Applications.Chart3D
+{
+	#region Enumeration
+
+	/// <summary>
+	/// Names are kept because the settings refer to these members by name.
+	/// </summary>
+	[Obfuscation(Feature = "renaming")]
+	public enum Chart3DColorEnum
+	{
+		PanZoneFill,
+		PredictorLine,
+		Predictor5MinMark,
+		HeadingArrow,
+		DepthLine,
+	}
+
+	#endregion
+}
