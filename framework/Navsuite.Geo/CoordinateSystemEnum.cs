@@ -1,0 +1,7 @@
+namespace Torrimex.Navsuite.Geo
+{
+	public enum CoordinateSystemEnum
+	{
+		WGS84
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torrimex.Navsuite.Geo
+{
+	public enum Curve
+	{
+		RhumbLine,
+		NoCurve
+	}
+}
