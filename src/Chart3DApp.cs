@@ -5,15 +5,11 @@ using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Common.Interfaces;
 using Torrimex.Navsuite.Applications.Common;
 using Torrimex.Navsuite.EventMediator;
-using Torrimex.Navsuite.NavsuiteSetup;
 using Torrimex.Navsuite.SharedLocalModules;
-using Torrimex.Navsuite.GeodeticCalculator;
-using Torrimex.Navsuite.NavDetailed.ArgPassing.Common;
 using Torrimex.Toolkit.LanguageTranslation;
 
 using Torrimex.Toolkit.SettingsPanel;
 using Torrimex.Navsuite.ServerStatusTracking;
-using Torrimex.Gis.Geo.CoordinateSystem;
 using Torrimex.Navsuite.OfflineHandling;
 
 namespace Torrimex.Navsuite.Applications.Chart3D

@@ -1,7 +1,5 @@
 using System.Reflection;
 using System.Drawing;
-using Torrimex.Navsuite.SettingsManager;
-using Graphics = Torrimex.Toolkit.Geo2D.Graphics;
 
 namespace Torrimex.Navsuite.Applications.Chart3D
 {
