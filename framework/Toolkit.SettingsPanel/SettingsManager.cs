@@ -51,7 +51,9 @@ namespace Torrimex.Toolkit.SettingsPanel
 					continue;
 				PropertyGrid grid = new PropertyGrid();
 				grid.Dock = DockStyle.Fill;
-				grid.BrowsableAttributes = settingsOnly;
+				// Mono's grid keeps the attributes set only once its default ones have been read.
+				if (grid.BrowsableAttributes != settingsOnly)
+					grid.BrowsableAttributes = settingsOnly;
 				grid.SelectedObject = obj;
 				TabPage page = new TabPage(obj.ToString());
 				page.Controls.Add(grid);
