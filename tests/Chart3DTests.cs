@@ -276,7 +276,7 @@ namespace Torrimex.Tests
 				Assert.Equal(eCMGeo3DViewUserObjectType.CMGeo3DView_UserObjectType_CM3DO_SHIP, boat.Type);
 				Assert.Equal(new double[] { -36.84, 174.77, 45 }, new double[] { Math.Round(boat.Position.dLat, 9), Math.Round(boat.Position.dLon, 9), boat.Rotation.dRotateZ });
 
-				h.Key("btnShowBoat").PerformClick();
+				h.Press(Keys.F2);
 				NavigationSensors.Instance = new NavigationSensors(-36.9, 174.8, 90, 120, 0);
 				h.Update();
 				boat = h.View.Objects["boat0"];

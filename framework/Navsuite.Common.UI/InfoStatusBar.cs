@@ -36,7 +36,7 @@ namespace Torrimex.Navsuite.Common.UI
 				{
 					int width = panel.AutoSize == StatusBarPanelAutoSize.Spring ? Width - x : panel.Width;
 					Rectangle r = new Rectangle(x, 0, width - 1, Height - 1);
-					e.Graphics.DrawString(panel.Text, panel.Text.Contains("\n") ? small : Font, text, r, format);
+					e.Graphics.DrawString(panel.Text, panel.Text.Contains("\n") ? small : Font, text, Rectangle.Inflate(r, -3, 0), format);
 					e.Graphics.DrawRectangle(border, r);
 					x += width;
 				}
