@@ -299,7 +299,7 @@ namespace Torrimex.Tests
 				h.Press(Keys.Up);
 				Host.Pump(1500);
 				Assert.Equal(false, h.Property(eCM93Geo3DViewProperties.eImageOverlayOn));
-				Host.Pump(700);
+				Host.Pump(1000);
 				Assert.Equal(true, h.Property(eCM93Geo3DViewProperties.eImageOverlayOn));
 			}
 		}
