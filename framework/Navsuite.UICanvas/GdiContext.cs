@@ -30,20 +30,14 @@ namespace Torrimex.Navsuite.UICanvas
 		public abstract int LonPixels(GlobePoint pos, Distance dist);
 	}
 
+	/// <summary>
+	/// The tools a context draws with; of these the geometries read only the pen.
+	/// </summary>
 	public class GraphicsSettings : IGraphicsSettings
 	{
-		public readonly Curve Curve;
-		public readonly Font Font;
-		public readonly Brush Brush;
-		public readonly Image Symbol;
-
 		public GraphicsSettings(Curve curve, Font font, Pen pen, Brush brush, Image symbol)
 		{
-			Curve = curve;
-			Font = font;
 			Pen = pen;
-			Brush = brush;
-			Symbol = symbol;
 		}
 
 		public Pen Pen { get; private set; }
