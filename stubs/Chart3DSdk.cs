@@ -179,6 +179,14 @@ namespace CMapSDKInterop.CMGeo3DView
 			CameraLonDeg = lonDeg;
 			CameraAzimuthDeg = azimuthDeg;
 			CameraAngleDeg = camAngleDeg;
+
+			// A built scene is announced to the bound window with message 0x004E, posted.
+			Control window = Control.FromHandle(_Hwnd);
+			if (window != null)
+			{
+				Message m = Message.Create(_Hwnd, 0x004E, IntPtr.Zero, IntPtr.Zero);
+				window.BeginInvoke(new MethodInvoker(() => window.WindowTarget.OnMessage(ref m)));
+			}
 		}
 
 		public void Redraw3DView()

@@ -230,6 +230,20 @@ namespace Torrimex.Tests
 		}
 
 		[Fact]
+		public void AMouseUpOnTheSliderAfterEscapeEndsNoSlide()
+		{
+			using (Host h = new Host())
+			{
+				MultiButton angle = h.Key("btnAngle");
+				angle.PerformClick();
+				angle.Slide(70);
+				h.Press(Keys.Escape);
+				h.Mouse((Control)Host.Field(h.Pane.ApplicationMenu, "_Slider"), "MouseUp", MouseButtons.Left, 0, 0);
+				Assert.Equal(45, h.Canvas.SightAngle.InDeg);
+			}
+		}
+
+		[Fact]
 		public void SettingsPanelSetsVesselModeAndBathymetryAndReturns()
 		{
 			using (Host h = new Host())

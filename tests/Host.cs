@@ -67,7 +67,12 @@ namespace Torrimex.Tests
 
 		public void Mouse(string e, MouseButtons b, int x, int y)
 		{
-			typeof(Control).GetMethod("On" + e, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Canvas, new object[] { new MouseEventArgs(b, 1, x, y, 0) });
+			Mouse(Canvas, e, b, x, y);
+		}
+
+		public void Mouse(Control c, string e, MouseButtons b, int x, int y)
+		{
+			typeof(Control).GetMethod("On" + e, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new MouseEventArgs(b, 1, x, y, 0) });
 		}
 
 		/// <summary>Presses at the first point, moves to the second in four steps and lets go.</summary>

@@ -24,7 +24,7 @@ namespace Torrimex.Navsuite.UI
 			_Slider.Dock = DockStyle.Bottom;
 			_Slider.Visible = false;
 			_Slider.ValueChanged += (s, e) => { if (!_Quiet) SliderButton.Slide(_Slider.Value); };
-			_Slider.MouseUp += (s, e) => SliderButton.EndSlide();
+			_Slider.MouseUp += (s, e) => { if (SliderButton != null) SliderButton.EndSlide(); };
 			Controls.Add(_Slider);
 		}
 
