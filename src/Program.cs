@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Chart2DStandIn;
 using Torrimex.Navsuite.Applications.Common;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.ServerStatusTracking;
@@ -28,11 +29,12 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 	/// The host of the 3D chart pane: it docks the pane, sets up its menu, activates it while the
 	/// window has the focus and hands it the keys, and shuts the application down on close. Its
 	/// own keys do what only a host can: F2 show boat, F3 test values, F4 settings panel, F5 next
-	/// theme, F6 UI mode NavSuite/ChartEdit.
+	/// theme, F6 UI mode NavSuite/ChartEdit, F7 moves the 2D chart onto the vessel.
 	/// </summary>
 	public class MainWindow : Form
 	{
 		public readonly Chart3DApp App = new Chart3DApp();
+		public readonly Chart2D Chart2D = new Chart2D();
 		public readonly PaneBaseControl Pane;
 
 		public MainWindow()
@@ -40,6 +42,9 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			Text = "3D Chart";
 			Size = new Size(1024, 768);
 			App.Initialise();
+			// The 2D chart hands in its canvas and, as when the user comes from it, its viewport.
+			SharedModuleManager.ChartHandler.AddCanvas(Chart2D);
+			SharedModuleManager.ChartHandler.LastViewportState = new ViewportState((uint)Chart2D.MapScale, Chart2D.Center, Chart2D.Azimuth);
 
 			AppUnavailableReason reason;
 			Pane = App.GetPane(new ChangePaneContentsEventArgs(), out reason);
@@ -93,6 +98,9 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 				case Keys.F6:
 					UIModeHandler ui = SharedModuleManager.UIModeHandler;
 					ui.Mode = ui.Mode == UIMode.NavSuite ? UIMode.ChartEdit : UIMode.NavSuite;
+					return true;
+				case Keys.F7:
+					Chart2D.MoveOntoVessel();
 					return true;
 				default:
 					return Pane.ProcessKey(key);

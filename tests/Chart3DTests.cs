@@ -5,7 +5,6 @@ using CMapSDKInterop.CMGeo3DView;
 using CMapSDKInterop.GeoTypes;
 using SensorStandIn;
 using Torrimex.Navsuite.Applications.Chart3D;
-using Torrimex.Navsuite.Common.Interfaces;
 using Torrimex.Navsuite.EventMediator;
 using Torrimex.Navsuite.Geo;
 using Torrimex.Navsuite.ServerStatusTracking;
@@ -26,13 +25,6 @@ namespace Torrimex.Tests
 		private static GlobePoint Deg(double lat, double lon)
 		{
 			return new GlobePoint(lat * Math.PI / 180, lon * Math.PI / 180);
-		}
-
-		private class Chart2D : IMapCanvas
-		{
-			public double MapScale { get { return 25000; } }
-			public Angle Azimuth { get { return Angle.Deg(20); } }
-			public GlobePoint Center { get { return Deg(-36.8, 174.7); } }
 		}
 
 		[Fact]
@@ -185,25 +177,24 @@ namespace Torrimex.Tests
 		}
 
 		[Fact]
-		public void SyncIsRefusedWithoutA2DChartAndFollowsItWithOne()
+		public void SyncTakesThe2DChartsViewAndFollowsItOntoTheVesselUntilAZoom()
 		{
 			using (Host h = new Host())
 			{
-				MultiButton sync = h.Key("btnSync");
-				if (SharedModuleManager.ChartHandler.CanvasCount == 0)
-				{
-					sync.PerformClick();
-					Assert.False(h.Canvas.SyncToChart);
-					SharedModuleManager.ChartHandler.AddCanvas(new Chart2D());
-				}
-				h.Pane.ActivatePane();
-				sync.PerformClick();
+				h.Key("btnSync").PerformClick();
 				Assert.True(h.Canvas.SyncToChart);
-				Assert.Equal(new double[] { 25000, 20 }, new double[] { h.Canvas.MapScale, h.Canvas.Azimuth.InDeg });
-				Assert.True(h.Canvas.Center.Equals(Deg(-36.8, 174.7), 9));
+				Assert.Equal(new double[] { 25000, 30 }, new double[] { h.Canvas.MapScale, h.Canvas.Azimuth.InDeg });
+				Assert.True(h.Canvas.Center.Equals(Deg(-36.85, 174.78), 9));
+
+				h.Press(Keys.F7);
+				Assert.Equal(new double[] { 25000, 45 }, new double[] { h.Canvas.MapScale, h.Canvas.Azimuth.InDeg });
+				Assert.True(h.Canvas.Center.Equals(Deg(-36.84, 174.77), 9));
 
 				EventMediatorFacade.Publish(new LocalSyncChartEventArgs(Deg(-37, 175), Angle.Deg(40), 500));
-				Assert.Equal(new double[] { 3000, 40, -37 }, new double[] { h.Canvas.MapScale, h.Canvas.Azimuth.InDeg, Math.Round(h.Canvas.Center.LatDeg, 9) });
+				Assert.Equal(3000, h.Canvas.MapScale);
+
+				h.Press(Keys.Subtract);
+				Assert.False(h.Canvas.SyncToChart);
 			}
 		}
 
@@ -396,10 +387,9 @@ namespace Torrimex.Tests
 			}
 
 			File.AppendAllText(file, "SyncToChart=True\n");
-			SharedModuleManager.ChartHandler.LastViewportState = new ViewportState(50000, Deg(-36, 175), Angle.Deg(20));
 			using (Host h = new Host(file))
 			{
-				Assert.Equal(new double[] { 50000, 20, -36 }, new double[] { h.View.CameraScale, h.View.CameraAzimuthDeg, Math.Round(h.View.CameraLatDeg, 9) });
+				Assert.Equal(new double[] { 25000, 30, -36.85 }, new double[] { h.View.CameraScale, h.View.CameraAzimuthDeg, Math.Round(h.View.CameraLatDeg, 9) });
 				Assert.Null(SharedModuleManager.ChartHandler.LastViewportState);
 			}
 		}
@@ -452,10 +442,9 @@ namespace Torrimex.Tests
 			Assert.True(File.Exists(h.SettingsFile));
 
 			MultiButton sync = h.Key("btnSync");
-			bool allowed = SharedModuleManager.ChartHandler.CanvasCount > 0;
-			sync.State = allowed ? ButtonState.Selected : ButtonState.Unselected;
+			sync.State = ButtonState.Selected;
 			h.Pane.ActivatePane();
-			Assert.Equal(allowed ? ButtonState.Unselected : ButtonState.Selected, sync.State);
+			Assert.Equal(ButtonState.Unselected, sync.State);
 
 			CMGeo3DViewControl view = h.View;
 			h.Dispose();
