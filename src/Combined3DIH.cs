@@ -136,9 +136,10 @@ namespace Torrimex.Navsuite.Applications.Chart3D
                 double phi1 = Math.Atan2(_Point.X - cx, cy - _Point.Y);
                 double phi2 = Math.Atan2(x - cx, cy - y);
 
-                // The per-step turn is capped at 5 degrees in the positive direction only, and
-                // changes of 0.5 degrees or less are ignored.
-                double da = Math.Min(5, (phi1-phi2)*180/Math.PI);
+                // The per-step turn is taken the short way round, so crossing straight below the
+                // focus point gives no near-full-turn step; it is capped at 5 degrees in the
+                // positive direction only, and changes of 0.5 degrees or less are ignored.
+                double da = Math.Min(5, Math.IEEERemainder(phi1-phi2, 2*Math.PI)*180/Math.PI);
 
                 if (Math.Abs(da) > 0.5)
                 {

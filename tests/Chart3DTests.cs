@@ -469,6 +469,11 @@ namespace Torrimex.Tests
 				Assert.InRange(c.SightAngle.InDeg, 56, 58);
 				h.Drag(MouseButtons.Left, w / 2 + 200, ht / 2, w / 2 + 200, ht / 2 + 20);
 				Assert.InRange(c.Azimuth.InDeg, 6, 12);
+				// Across the line straight below the focus point the turn stays small and keeps its way.
+				System.Drawing.Point f = c.GetCanvasFocusPoint();
+				double before = c.Azimuth.InDeg;
+				h.Drag(MouseButtons.Left, f.X + 40, ht - 5, f.X - 40, ht - 5);
+				Assert.InRange((before - c.Azimuth.InDeg + 360) % 360, 12, 14);
 			}
 		}
 
