@@ -512,7 +512,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 
             SetPalette();
             // Must come after SetPalette, which may rebuild pens.
-            _PenSet[4].DashStyle = DashStyle.Dash;
+            _PenSet[(int)Chart3DColorEnum.DepthLine].DashStyle = DashStyle.Dash;
         }
 
         protected override bool IsInputKey(Keys key)
@@ -677,7 +677,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
                 // no need to update PhotoOverlay once we get an update
                 // skip the 3D build call at Canvas redraw
 
-                if (!SharedModuleManager.Chart3DHandler.Settings.PhotoOverlay || _UserInteracting || (tick - _LastBuild3D) > PhotoTimerInterval * 10000L)
+                if (!SharedModuleManager.Chart3DHandler.Settings.PhotoOverlay || _UserInteracting || (tick - _LastBuild3D) > PhotoTimerInterval * TimeSpan.TicksPerMillisecond)
                 {                    
                     // Rebuilding the 3D scene is skipped while photo overlay is on, the user is
                     // idle and the last build is newer than the timer interval: 2000 ms times

@@ -89,13 +89,13 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			// default "3D:From Aft" label, matching the inverse mapping in DoShowVesselMode.
 			switch (SharedModuleManager.Chart3DHandler.Settings.ShowBoatMode)
 			{
-				case -90:
+				case Chart3DCanvas.FromStarboard:
 					vesselMode = "3D:From Stbd";
 					break;
-				case 90:
+				case Chart3DCanvas.FromPort:
 					vesselMode = "3D:From Port";
 					break;
-				case 180:
+				case Chart3DCanvas.FromForward:
 					vesselMode = "3D:From Fwd";
 					break;
 			}
@@ -567,16 +567,16 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			switch (val)
 			{
 				case "3D:From Fwd":
-					p = 180;
+					p = Chart3DCanvas.FromForward;
 					break;
 				case "3D:From Port":
-					p = 90;
+					p = Chart3DCanvas.FromPort;
 					break;
 				case "3D:From Stbd":
-					p = -90;
+					p = Chart3DCanvas.FromStarboard;
 					break;
 				default:
-					p = 0;
+					p = Chart3DCanvas.FromAft;
                     break;
 			}
 

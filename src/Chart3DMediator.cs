@@ -223,7 +223,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 				canvas.Azimuth = azimuth;
 				// The chart scale is clamped to 3000..3000000, so 500 becomes 3000 and 5e6 becomes
 				// 3000000.
-				canvas.MapScale = Math.Max(Math.Min(scale, 3000000),3000);
+				canvas.MapScale = Math.Max(Math.Min(scale, Chart3DCanvas.MaxZoomOut), Chart3DCanvas.MaxZoomIn);
 			}
 		}
 
