@@ -254,8 +254,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			// Ignores slide events that arrive after the slider has been cancelled or closed.
 			if (SliderStillActive(e))
 			{
-				double d = e.NewValue;
-				SetVScale(d);
+				SetVScale(e.NewValue);
 
 				// The slider is written back from the canvas after clamping, so it never shows a
 				// value outside 1 to 10.
@@ -351,8 +350,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 		{
 			if (SliderStillActive(e))
 			{
-				double d = e.NewValue;
-				SetCanvasCamAngle(d);
+				SetCanvasCamAngle(e.NewValue);
 
 				SetCamAngleSliderValue();
 				Canvas.UserInteracting();
@@ -405,7 +403,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			if (btn != null)
 			{
 				// Rounded to a whole degree for the slider, e.g. 45.6 shows as 46.
-				btn.SliderValue = (float)Convert.ToInt32(Canvas.SightAngle.InDeg);
+				btn.SliderValue = Convert.ToInt32(Canvas.SightAngle.InDeg);
 			}
 		}
 
@@ -444,10 +442,9 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 		{
 			if (SliderStillActive(e))
 			{
-				double d = e.NewValue;
 				// Unlike the other sliders, no range is applied here; any limiting is left to the
 				// canvas.
-				Canvas.SetAzimuth(d);
+				Canvas.SetAzimuth(e.NewValue);
 
 				SetAzimuthSliderValue();
 				Canvas.UserInteracting();
@@ -476,7 +473,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			MultiButton btn = _PaneLocal.ApplicationMenu.GetButton("MainPanel", "btnAzimuth");
 			if (btn != null)
 			{
-				btn.SliderValue = (float)Convert.ToInt32(Canvas.Azimuth.InDeg);
+				btn.SliderValue = Convert.ToInt32(Canvas.Azimuth.InDeg);
 			}
 		}
 
@@ -601,8 +598,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 		{
 			bool on = State(sender, e);
 			// Turning bathymetry on always selects No_Lines, never With_Lines or Smooth.
-			BathyModeEnum dRel = (on ? BathyModeEnum.No_Lines : BathyModeEnum.Off);
-			Canvas.BathyMode = dRel;
+			Canvas.BathyMode = on ? BathyModeEnum.No_Lines : BathyModeEnum.Off;
 			Init("Settings", "btnBathy", on);
 
 			Redraw();

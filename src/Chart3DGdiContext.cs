@@ -43,13 +43,12 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			double lat;
 			double lon;
 			double hgt;
-			POINT poin; 
-			poin = new POINT();
-			poin.x = pt.X;
-			poin.y = pt.Y;
+			POINT point = new POINT();
+			point.x = pt.X;
+			point.y = pt.Y;
 			// Only points inside the horizon are projected, so a point in the sky gives whatever
 			// the SDK writes to lat and lon. The height is dropped.
-			_Projection.ConvertScreenToGeoCoordinates(eCMGeo3DViewProjectionFlags.CMGeo3DView_ProjectionFlags_PROJECTFLAG_ONLY_INSIDE_HORIZON, poin, out lat, out lon, out hgt); 
+			_Projection.ConvertScreenToGeoCoordinates(eCMGeo3DViewProjectionFlags.CMGeo3DView_ProjectionFlags_PROJECTFLAG_ONLY_INSIDE_HORIZON, point, out lat, out lon, out hgt); 
 			return new GlobePoint(lat / (180.0 / Math.PI), lon / (180.0 / Math.PI));
 		}
 

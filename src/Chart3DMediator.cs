@@ -22,7 +22,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 
 		public void Initialize(object implementation)
 		{
-			_CMap3D = (ICMGeo3DViewUserObjects) (ICMGeo3DView) implementation;
+			_CMap3D = (ICMGeo3DViewUserObjects) implementation;
 			_Mapping = new Dictionary<string, int>();
 		}
 		
@@ -60,7 +60,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 				}
 				else {
 					CMScale3D tScale = new CMScale3D();
-					tScale.dScaleX = tScale.dScaleY = tScale.dScaleZ = (double) mesh.ScaleFactor;
+					tScale.dScaleX = tScale.dScaleY = tScale.dScaleZ = mesh.ScaleFactor;
 					
 					CMSizeParam3D tSizeParam = new CMSizeParam3D();
 					tSizeParam.ulSizeInDots = SizeInDots;
@@ -69,7 +69,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 					tSizeParam.ulMinSizeOnScreenInDots = 300;
 					tSizeParam.ulMaxSizeOnScreenInDots = 500;
 					
-					_CMap3D.AddUser3DObject(eCMGeo3DViewUserObjectType.CMGeo3DView_UserObjectType_CM3DO_SHIP, eCMGeo3DViewUserObjectFlags.CMGeo3DView_UserObject_Flags_NONE, id0, tCoords, tRotate, tScale, tSizeParam, (object) mesh.Path);
+					_CMap3D.AddUser3DObject(eCMGeo3DViewUserObjectType.CMGeo3DView_UserObjectType_CM3DO_SHIP, eCMGeo3DViewUserObjectFlags.CMGeo3DView_UserObject_Flags_NONE, id0, tCoords, tRotate, tScale, tSizeParam, mesh.Path);
 					_CMap3D.ShowUser3DObject(id0, 1);
 					// Recording the count here is what makes later calls update the object instead
 					// of adding it again.
@@ -197,9 +197,9 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 		private Torrimex.Navsuite.SharedUI.AbstractUIMediator _UIMediator = null;
 
 		public Chart3DViewHandler(Chart3DCanvas canvas)
-			: base((Canvas)canvas)
+			: base(canvas)
 		{
-			((Chart3DCanvas)canvas).SetViewHandler((IViewHandler)this);
+			canvas.SetViewHandler(this);
 		}
 
 		protected string TypeName
