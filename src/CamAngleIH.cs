@@ -171,7 +171,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 
             _Canvas.SightAngle = Angle.Deg(a);
 
-            // По x
+            // Along x
             double ya = 120.0 * dx / sz.Width;
             _Canvas.ShowBoat = false;
 

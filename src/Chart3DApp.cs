@@ -116,14 +116,14 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 		{
 			// Canvases are collected first because Detach removes entries from _Views, and that
 			// cannot be done while enumerating it.
-			ArrayList tmp = new ArrayList();
+			ArrayList canvases = new ArrayList();
 
 			foreach (Chart3DViewHandler viewHandler in _Views.Values)
 			{
-			  tmp.Add(viewHandler.Canvas);
+			  canvases.Add(viewHandler.Canvas);
 			}
 
-			foreach (Chart3DCanvas canvas in tmp)
+			foreach (Chart3DCanvas canvas in canvases)
 			{
 			  Detach(canvas);
 			}

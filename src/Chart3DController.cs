@@ -59,9 +59,9 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 
 			UIMediator.DisplayTop(_PaneLocal);
 
-			SoftKeyMenu _menu = _PaneLocal.ApplicationMenu;
+			SoftKeyMenu menu = _PaneLocal.ApplicationMenu;
 
-			_menu.SetCurrentPanel("MainPanel");
+			menu.SetCurrentPanel("MainPanel");
 
 			#region Init States
 
@@ -71,14 +71,14 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			// Sync to chart
 			Init("MainPanel", "btnSync", Canvas.SyncToChart);
 
-			// Vertical sxaggeration
-			_menu.GetButton("btnVerticalScale").AdditionalButtonText = VScaleText();
+			// Vertical exaggeration
+			menu.GetButton("btnVerticalScale").AdditionalButtonText = VScaleText();
 
 			// Cam. Angle
-			_menu.GetButton("btnAngle").AdditionalButtonText = CamAngleText();
+			menu.GetButton("btnAngle").AdditionalButtonText = CamAngleText();
 
 			// Azimuth
-			_menu.GetButton("btnAzimuth").AdditionalButtonText = AzimuthText();
+			menu.GetButton("btnAzimuth").AdditionalButtonText = AzimuthText();
 
 			// Photo overlay
 			Init("MainPanel", "btnPhotoOverlay", Canvas.PhotoOverlay);

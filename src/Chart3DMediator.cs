@@ -164,8 +164,8 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 			Pen pen = ((IGraphicsSettings)ctx).Pen;
 			
 			int ARGB = pen==null ? System.Drawing.Color.Black.ToArgb() : pen.Color.ToArgb();
-			Polygon gl = (Polygon) geom;
-			GlobePoint[] gpts = gl.GlobePoints;
+			Polygon polygon = (Polygon) geom;
+			GlobePoint[] gpts = polygon.GlobePoints;
 			
 			// An empty polygon gives an empty array.
 			int n = gpts.Length * 2;

@@ -287,7 +287,7 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 		{
 			if (!base.AppKey(keyCode))
 			{
-				const double dtlt = 5.0;
+				const double tiltStep = 5.0;
 				double newAngle = 0.0;
 				bool handled = true;
 				
@@ -297,11 +297,11 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 					case Keys.End		: Canvas.SightAngle = Angle.Deg(10); break;
 					// Page Up raises the sight angle by 5°, up to 90°. Page Down lowers it to no
 					// less than 3°, while End jumps straight to 10°.
-					case Keys.Prior		: newAngle = Canvas.SightAngle.InDeg + dtlt; 
+					case Keys.Prior		: newAngle = Canvas.SightAngle.InDeg + tiltStep; 
 										  if (newAngle > 90) newAngle = 90; 
 					                      Canvas.SightAngle = Angle.Deg(newAngle);
 										  break;
-					case Keys.Next		: newAngle = Canvas.SightAngle.InDeg - dtlt; 
+					case Keys.Next		: newAngle = Canvas.SightAngle.InDeg - tiltStep; 
 										  if (newAngle < 3) newAngle = 3; 
 										  Canvas.SightAngle = Angle.Deg(newAngle);
 										  break;

@@ -192,21 +192,21 @@ namespace Torrimex.Navsuite.Applications.Chart3D
 
             if ((_Mode & ControlMode.VerticalExaggeration) != 0)
             {
-                // По y
+                // Along y
                 if (dy != 0)
                 {
                     // A drag across the full height changes the exaggeration by 20, e.g. dy = -60
                     // on 600 pixels adds 2; the result is clamped to 1..10 and applied to both
                     // land and water.
                     a = -20.0 * dy / height;
-                    double tmp = _Canvas.ScaleFactorLand;
-                    tmp += a;
-                    if (tmp < 1) tmp = 1;
-                    else if (tmp > 10) tmp = 10;
+                    double exaggeration = _Canvas.ScaleFactorLand;
+                    exaggeration += a;
+                    if (exaggeration < 1) exaggeration = 1;
+                    else if (exaggeration > 10) exaggeration = 10;
 
-                    if (_Canvas.ScaleFactorLand != tmp)
+                    if (_Canvas.ScaleFactorLand != exaggeration)
                     {
-                        _Canvas.ScaleFactorLand = _Canvas.ScaleFactorWater = tmp;
+                        _Canvas.ScaleFactorLand = _Canvas.ScaleFactorWater = exaggeration;
                         redraw = true;
                     }
                 }
